@@ -1,0 +1,223 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Drawing.Drawing2D;
+using System.Resources;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace MiniScope
+{
+	public partial class PressGraph : System.Windows.Forms.UserControl
+	{
+		/// <summary>
+		/// Shared by every instance, so changing it affects all graphs.
+		/// </summary>
+		private static float m_axisLabelScale = 0.75f;
+
+		private int[] m_pressure;
+		private uint m_totalTimeMS;
+		private string m_TimeStr;
+		private string m_PressureStr;
+		private Gridlines m_gridlines;
+		private System.Drawing.RectangleF m_areaPress;
+		private System.Drawing.RectangleF m_areaTime;
+		private System.Drawing.RectangleF m_area;
+		private System.Drawing.PointF m_scale;
+		private System.ComponentModel.Container components;
+
+
+		/// <summary>
+		/// Axis labels come from the "AxisTime" and "AxisPressure" resource keys. A missing key
+		/// leaves that label null.
+		/// </summary>
+		public PressGraph(System.Resources.ResourceManager rmStrings)
+		{
+			bool constructed = false;
+			try
+			{
+				InitializeComponent();
+				Gridlines = false;
+				m_TimeStr = rmStrings.GetString("AxisTime");
+				m_PressureStr = rmStrings.GetString("AxisPressure");
+				ResizeRedraw = true;
+				constructed = true;
+			}
+			finally
+			{
+				if (!constructed)
+				{
+					base.Dispose(true);
+				}
+			}
+		}
+
+
+		/// <summary>
+		/// The grid is on exactly when a Gridlines object exists; turning it off drops the object.
+		/// </summary>
+		public bool Gridlines
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get
+			{
+				int result;
+				if (this.m_gridlines == null)
+				{
+					result = 0;
+				}
+				else
+				{
+					result = 1;
+				}
+				return (byte)result != 0;
+			}
+			[param: MarshalAs(UnmanagedType.U1)]
+			set
+			{
+				Gridlines gridlines;
+				if (value)
+				{
+					gridlines = new Gridlines();
+				}
+				else
+				{
+					gridlines = null;
+				}
+				this.m_gridlines = gridlines;
+				// Layout must be redone before repainting because the plot area depends on whether
+				// the grid is on.
+				doLayout();
+				Refresh();
+			}
+		}
+
+
+		[HandleProcessCorruptedStateExceptions]
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+					this.DisposeComponents();
+				}
+				finally
+				{
+					base.Dispose(true);
+				}
+			}
+			else
+			{
+				base.Dispose(false);
+			}
+		}
+
+
+		private void DisposeComponents()
+		{
+			System.ComponentModel.Container container;
+			container = this.components;
+			if (container != null)
+			{
+				container.Dispose();
+			}
+		}
+
+
+		private void InitializeComponent()
+		{
+			System.Drawing.Size size;
+			System.Drawing.Color backColor;
+			System.Drawing.SizeF autoScale;
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PressGraph));
+			SuspendLayout();
+			autoScale = new System.Drawing.SizeF(6f, 13f);
+			this.AutoScaleDimensions = autoScale;
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			backColor = System.Drawing.SystemColors.Window;
+			this.BackColor = backColor;
+			base.BackgroundImage = (System.Drawing.Image)resources.GetObject("$this.BackgroundImage");
+			this.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+			this.Name = "PressGraph";
+			size = new System.Drawing.Size(146, 146);
+			this.Size = size;
+			base.Load += new System.EventHandler(this.OnLoad);
+			base.Paint+=new System.Windows.Forms.PaintEventHandler(this.OnPaint);
+			ClientSizeChanged +=new EventHandler( this.OnSizeChange);
+			ResumeLayout(false);
+		}
+
+
+		private void OnLoad(object sender, EventArgs e)
+		{
+			doLayout();
+		}
+
+
+		private void OnSizeChange(object sender, EventArgs e)
+		{
+			doLayout();
+		}
+
+
+		private void OnPaint(object sender, System.Windows.Forms.PaintEventArgs e)
+		{
+			System.Drawing.Graphics graphics = e.Graphics;
+			System.Drawing.SolidBrush textBrush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
+			System.Drawing.StringFormat format = new System.Drawing.StringFormat();
+			format.Alignment = System.Drawing.StringAlignment.Center;
+			format.LineAlignment = System.Drawing.StringAlignment.Center;
+			graphics.DrawString(m_TimeStr, this.Font, (System.Drawing.Brush)textBrush, m_areaTime, format);
+
+			System.Drawing.Rectangle client = ClientRectangle;
+			// Rotating by -90 degrees and then shifting down by the client height turns text
+			// vertical and brings it back into view. The label box is therefore given in rotated
+			// coordinates, with the client height as its width.
+			graphics.RotateTransform(-90f);
+			graphics.TranslateTransform(0f, (float)client.Height, System.Drawing.Drawing2D.MatrixOrder.Append);
+			System.Drawing.RectangleF pressureLabel = new System.Drawing.RectangleF((float)client.Left, (float)client.Top, (float)client.Height, m_areaPress.Width);
+			graphics.DrawString(m_PressureStr, this.Font, (System.Drawing.Brush)textBrush, pressureLabel, format);
+			// Later drawing depends on an untransformed Graphics, so the transform is cleared
+			// first.
+			graphics.ResetTransform();
+
+			if (m_pressure != null && m_pressure.Length > 0)
+			{
+				if (this.m_gridlines != null)
+				{
+					this.m_gridlines.Draw(graphics);
+				}
+				// Pressure rises upward: for example, with Bottom 100, a sample of 50 and scale Y
+				// 0.5, the point is drawn at y = 75.
+				float startY = (float)((double)m_area.Bottom - (float)m_pressure[0] * (double)m_scale.Y);
+				System.Drawing.PointF previous = new System.Drawing.PointF(m_area.X, startY);
+				System.Drawing.Pen tracePen = new System.Drawing.Pen(System.Drawing.Color.Blue, 2f);
+				for (int i = 1; i < m_pressure.Length; i++)
+				{
+					float y = (float)((double)m_area.Bottom - (float)m_pressure[i] * (double)m_scale.Y);
+					float x = (float)(m_area.X + (double)m_scale.X * (double)(float)i);
+					System.Drawing.PointF current = new System.Drawing.PointF(x, y);
+					graphics.DrawLine(tracePen, previous, current);
+					previous = current;
+				}
+				// The trace is closed down to the bottom-right corner of the plot area.
+				graphics.DrawLine(tracePen, previous.X, previous.Y, m_area.Right, m_area.Bottom);
+				// When a grid was drawn, the axis lines below are not drawn. Without samples, only
+				// the axes appear.
+				if (this.m_gridlines != null)
+				{
+					return;
+				}
+			}
+
+			System.Drawing.Pen axisPen = new System.Drawing.Pen(System.Drawing.Color.Black, 1f);
+			graphics.DrawLine(axisPen, m_area.Left, m_area.Top, m_area.Left, m_area.Bottom);
+			graphics.DrawLine(axisPen, m_area.Left, m_area.Bottom, m_area.Right, m_area.Bottom);
+		}
+
+
+	}
+}
