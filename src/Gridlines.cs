@@ -7,7 +7,7 @@ namespace MiniScope
 {
 	/// <summary>
 	/// Holds the geometry of a grid: the area it covers plus major, medium and minor spacing and a
-	/// unit factor. Only data is kept here.
+	/// unit factor, and draws that grid.
 	/// </summary>
 	public class Gridlines
 	{
@@ -131,6 +131,59 @@ namespace MiniScope
 			m_unitMed = unitMed;
 			m_unitMin = unitMin;
 			m_unitFactor = unitFactor;
+		}
+
+
+		/// <summary>
+		/// Draws the grid across Area: lines at every multiple of UnitMin, UnitMed and UnitMaj,
+		/// counted from Area's left and bottom edges, a frame around Area and, when Font is set,
+		/// each major line's count times UnitFactor outside Area, under it for X and left of it
+		/// for Y.
+		/// </summary>
+		public void Draw(System.Drawing.Graphics graphics)
+		{
+			System.Drawing.RectangleF area = (System.Drawing.RectangleF)this.m_area;
+			System.Drawing.Point unitFactor = (System.Drawing.Point)this.m_unitFactor;
+			this.DrawLines(graphics, area, (System.Drawing.SizeF)this.m_unitMin, System.Drawing.Color.Gainsboro, null, unitFactor);
+			this.DrawLines(graphics, area, (System.Drawing.SizeF)this.m_unitMed, System.Drawing.Color.Silver, null, unitFactor);
+			this.DrawLines(graphics, area, (System.Drawing.SizeF)this.m_unitMaj, System.Drawing.Color.Gray, this.m_font, unitFactor);
+			using (System.Drawing.Pen framePen = new System.Drawing.Pen(System.Drawing.Color.Black, 1f))
+			{
+				graphics.DrawRectangle(framePen, area.X, area.Y, area.Width, area.Height);
+			}
+		}
+
+
+		/// <summary>
+		/// A zero spacing draws no lines of its kind; labels are written only when a font is given.
+		/// </summary>
+		private void DrawLines(System.Drawing.Graphics graphics, System.Drawing.RectangleF area, System.Drawing.SizeF unit, System.Drawing.Color color, System.Drawing.Font font, System.Drawing.Point unitFactor)
+		{
+			System.Drawing.StringFormat format = new System.Drawing.StringFormat();
+			using (System.Drawing.Pen pen = new System.Drawing.Pen(color, 1f))
+			{
+				format.Alignment = System.Drawing.StringAlignment.Center;
+				for (int i = 0; unit.Width > 0f && i * unit.Width <= area.Width; i++)
+				{
+					float x = area.Left + i * unit.Width;
+					graphics.DrawLine(pen, x, area.Top, x, area.Bottom);
+					if (font != null)
+					{
+						graphics.DrawString((i * unitFactor.X).ToString(), font, System.Drawing.Brushes.Black, x, area.Bottom, format);
+					}
+				}
+				format.Alignment = System.Drawing.StringAlignment.Far;
+				format.LineAlignment = System.Drawing.StringAlignment.Center;
+				for (int i = 0; unit.Height > 0f && i * unit.Height <= area.Height; i++)
+				{
+					float y = area.Bottom - i * unit.Height;
+					graphics.DrawLine(pen, area.Left, y, area.Right, y);
+					if (font != null)
+					{
+						graphics.DrawString((i * unitFactor.Y).ToString(), font, System.Drawing.Brushes.Black, area.Left, y, format);
+					}
+				}
+			}
 		}
 	}
 

@@ -56,6 +56,18 @@ namespace MiniScope
 
 
 		/// <summary>
+		/// Keeps the pressure samples and the time they span, then lays out and repaints the graph.
+		/// </summary>
+		public void put_Pressure(int[] pressure, uint totalTimeMS)
+		{
+			this.m_pressure = pressure;
+			this.m_totalTimeMS = totalTimeMS;
+			doLayout();
+			Refresh();
+		}
+
+
+		/// <summary>
 		/// The grid is on exactly when a Gridlines object exists; turning it off drops the object.
 		/// </summary>
 		public bool Gridlines
@@ -160,6 +172,55 @@ namespace MiniScope
 		private void OnSizeChange(object sender, EventArgs e)
 		{
 			doLayout();
+		}
+
+
+		/// <summary>
+		/// Splits the client area into the pressure label strip on the left, the time label strip
+		/// at the bottom and the plot area, which leaves room for the grid's labels when the grid is
+		/// on; then sets the scale and the grid's spacings from the samples.
+		/// </summary>
+		private void doLayout()
+		{
+			System.Drawing.Rectangle client = ClientRectangle;
+			float line = (float)this.Font.Height;
+			m_areaPress = new System.Drawing.RectangleF((float)client.Left, (float)client.Top, line, (float)client.Height);
+			m_areaTime = new System.Drawing.RectangleF(m_areaPress.Right, (float)client.Bottom - line, (float)client.Right - m_areaPress.Right, line);
+			// One pixel short of the right edge, so that a line drawn at m_area.Right stays in view.
+			m_area = System.Drawing.RectangleF.FromLTRB(m_areaPress.Right, (float)client.Top, (float)client.Right - 1f, m_areaTime.Top);
+
+			int maxPressure = 1;
+			if (m_pressure != null)
+			{
+				foreach (int pressure in m_pressure)
+				{
+					maxPressure = Math.Max(maxPressure, pressure);
+				}
+			}
+			System.Drawing.Font labelFont = null;
+			if (this.m_gridlines != null)
+			{
+				// The widest label is never longer than the largest sample.
+				labelFont = new System.Drawing.Font(this.Font.FontFamily, this.Font.Size * m_axisLabelScale);
+				System.Drawing.Size label = TextRenderer.MeasureText(maxPressure.ToString(), labelFont);
+				m_area = System.Drawing.RectangleF.FromLTRB(m_area.Left + (float)label.Width, m_area.Top, m_area.Right, m_area.Bottom - (float)label.Height);
+			}
+
+			m_scale = new System.Drawing.PointF();
+			if (m_pressure != null && m_pressure.Length > 0)
+			{
+				m_scale = new System.Drawing.PointF(m_area.Width / (float)(m_pressure.Length - 1), m_area.Height / (float)maxPressure);
+			}
+			if (this.m_gridlines != null)
+			{
+				float pixelsMS = m_area.Width / (float)m_totalTimeMS;
+				this.m_gridlines.Area = m_area;
+				this.m_gridlines.Font = labelFont;
+				this.m_gridlines.UnitMaj = new System.Drawing.SizeF(1000f * pixelsMS, 256f * m_scale.Y);
+				this.m_gridlines.UnitMed = new System.Drawing.SizeF(500f * pixelsMS, 128f * m_scale.Y);
+				this.m_gridlines.UnitMin = new System.Drawing.SizeF(100f * pixelsMS, 32f * m_scale.Y);
+				this.m_gridlines.UnitFactor = new System.Drawing.Point(1, 256);
+			}
 		}
 
 

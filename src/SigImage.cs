@@ -94,6 +94,53 @@ namespace MiniScope
 		}
 
 
+		/// <summary>
+		/// The factor the drawing uses: Scale / 100 when Scale is set; when Scale is 0, the largest
+		/// factor at which the signature's extent fits into OutputRect(), 1 being its real size;
+		/// 1 while no signature is set.
+		/// </summary>
+		private unsafe float EffectiveScaleF
+		{
+			get
+			{
+				if (this.m_Scale != 0)
+				{
+					return (float)this.m_Scale / 100f;
+				}
+				if (this.m_pSigObj == null)
+				{
+					return 1f;
+				}
+				System.Drawing.RectangleF extent = this.SigExtent();
+				System.Drawing.Rectangle output = this.OutputRect();
+				float fitX = (float)output.Width / (extent.Width * this.m_DpiX / 2540f);
+				float fitY = (float)output.Height / (extent.Height * this.m_DpiY / 2540f);
+				return Math.Min(fitX, fitY);
+			}
+		}
+
+
+		/// <summary>
+		/// The bounding box of the signature's points, in 0.01 mm.
+		/// </summary>
+		private unsafe System.Drawing.RectangleF SigExtent()
+		{
+			SigPoint* points = this.m_pSigObj->Points;
+			int left = int.MaxValue;
+			int top = int.MaxValue;
+			int right = int.MinValue;
+			int bottom = int.MinValue;
+			for (int i = 0; i < this.m_pSigObj->Count; i++)
+			{
+				left = Math.Min(left, points[i].X);
+				top = Math.Min(top, points[i].Y);
+				right = Math.Max(right, points[i].X);
+				bottom = Math.Max(bottom, points[i].Y);
+			}
+			return System.Drawing.RectangleF.FromLTRB((float)left, (float)top, (float)right, (float)bottom);
+		}
+
+
 		public bool Gridlines
 		{
 			[return: MarshalAs(UnmanagedType.U1)]
@@ -186,6 +233,48 @@ namespace MiniScope
 				this.m_DefBorder = textSize.Height * 2f;
 			}
 		}
+
+		/// <summary>
+		/// Draws the millimetre grid when Gridlines is on, then the signature's strokes: each
+		/// pen-down point joined to the one before it, a point with pressure 0 breaking the stroke.
+		/// </summary>
+		private unsafe void OnPaint(object sender, System.Windows.Forms.PaintEventArgs e)
+		{
+			System.Drawing.Graphics graphics = e.Graphics;
+			System.Drawing.Rectangle output = this.OutputRect();
+			float scale = this.EffectiveScaleF;
+			if (this.m_Gridlines)
+			{
+				// Pixels a millimetre at the effective scale.
+				float mmX = this.m_DpiX / 25.4f * scale;
+				float mmY = this.m_DpiY / 25.4f * scale;
+				Gridlines gridlines = new Gridlines(output, new System.Drawing.SizeF(10f * mmX, 10f * mmY), new System.Drawing.SizeF(5f * mmX, 5f * mmY), new System.Drawing.SizeF(mmX, mmY), new System.Drawing.Point(10, 10));
+				gridlines.Font = this.Font;
+				gridlines.Draw(graphics);
+			}
+			if (this.m_pSigObj == null)
+			{
+				return;
+			}
+			System.Drawing.RectangleF extent = this.SigExtent();
+			float factorX = this.m_DpiX / 2540f * scale;
+			float factorY = this.m_DpiY / 2540f * scale;
+			SigPoint* points = this.m_pSigObj->Points;
+			using (System.Drawing.Pen inkPen = new System.Drawing.Pen(System.Drawing.Color.Black, 2f))
+			{
+				System.Drawing.PointF previous = new System.Drawing.PointF();
+				for (int i = 0; i < this.m_pSigObj->Count; i++)
+				{
+					System.Drawing.PointF current = new System.Drawing.PointF((float)output.Left + ((float)points[i].X - extent.Left) * factorX, (float)output.Top + ((float)points[i].Y - extent.Top) * factorY);
+					if (i > 0 && points[i - 1].Pressure != 0 && points[i].Pressure != 0)
+					{
+						graphics.DrawLine(inkPen, previous, current);
+					}
+					previous = current;
+				}
+			}
+		}
+
 
 		private System.Drawing.Rectangle OutputRect()
 		{
