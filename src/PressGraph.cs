@@ -200,8 +200,9 @@ namespace MiniScope
 			System.Drawing.Font labelFont = null;
 			if (this.m_gridlines != null)
 			{
-				// The widest label is never longer than the largest sample.
-				labelFont = new System.Drawing.Font(this.Font.FontFamily, this.Font.Size * m_axisLabelScale);
+				// Made once for each grid, not at every layout. The widest label is never longer
+				// than the largest sample.
+				labelFont = this.m_gridlines.Font ?? new System.Drawing.Font(this.Font.FontFamily, this.Font.Size * m_axisLabelScale);
 				System.Drawing.Size label = TextRenderer.MeasureText(maxPressure.ToString(), labelFont);
 				m_area = System.Drawing.RectangleF.FromLTRB(m_area.Left + (float)label.Width, m_area.Top, m_area.Right, m_area.Bottom - (float)label.Height);
 			}
