@@ -159,7 +159,7 @@ namespace MiniScope
 		/// </summary>
 		private void DrawLines(System.Drawing.Graphics graphics, System.Drawing.RectangleF area, System.Drawing.SizeF unit, System.Drawing.Color color, System.Drawing.Font font, System.Drawing.Point unitFactor)
 		{
-			System.Drawing.StringFormat format = new System.Drawing.StringFormat();
+			using (System.Drawing.StringFormat format = new System.Drawing.StringFormat())
 			using (System.Drawing.Pen pen = new System.Drawing.Pen(color, 1f))
 			{
 				format.Alignment = System.Drawing.StringAlignment.Center;

@@ -245,6 +245,8 @@ namespace MiniScope
 			// Later drawing depends on an untransformed Graphics, so the transform is cleared
 			// first.
 			graphics.ResetTransform();
+			textBrush.Dispose();
+			format.Dispose();
 
 			if (m_pressure != null && m_pressure.Length > 0)
 			{
@@ -267,6 +269,7 @@ namespace MiniScope
 				}
 				// The trace is closed down to the bottom-right corner of the plot area.
 				graphics.DrawLine(tracePen, previous.X, previous.Y, m_area.Right, m_area.Bottom);
+				tracePen.Dispose();
 				// When a grid was drawn, the axis lines below are not drawn. Without samples, only
 				// the axes appear.
 				if (this.m_gridlines != null)
@@ -278,6 +281,7 @@ namespace MiniScope
 			System.Drawing.Pen axisPen = new System.Drawing.Pen(System.Drawing.Color.Black, 1f);
 			graphics.DrawLine(axisPen, m_area.Left, m_area.Top, m_area.Left, m_area.Bottom);
 			graphics.DrawLine(axisPen, m_area.Left, m_area.Bottom, m_area.Right, m_area.Bottom);
+			axisPen.Dispose();
 		}
 
 
