@@ -121,16 +121,11 @@ namespace MiniScope
 		/// </summary>
 		public Gridlines()
 		{
-			System.Drawing.Point unitFactor = default(System.Drawing.Point);
-			System.Drawing.SizeF unitMin = default(System.Drawing.SizeF);
-			System.Drawing.SizeF unitMed = default(System.Drawing.SizeF);
-			System.Drawing.SizeF unitMaj = default(System.Drawing.SizeF);
-			System.Drawing.RectangleF area = default(System.Drawing.RectangleF);
-			m_area = area;
-			m_unitMaj = unitMaj;
-			m_unitMed = unitMed;
-			m_unitMin = unitMin;
-			m_unitFactor = unitFactor;
+			m_area = default(System.Drawing.RectangleF);
+			m_unitMaj = default(System.Drawing.SizeF);
+			m_unitMed = default(System.Drawing.SizeF);
+			m_unitMin = default(System.Drawing.SizeF);
+			m_unitFactor = default(System.Drawing.Point);
 		}
 
 

@@ -75,16 +75,7 @@ namespace MiniScope
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				int result;
-				if (this.m_gridlines == null)
-				{
-					result = 0;
-				}
-				else
-				{
-					result = 1;
-				}
-				return (byte)result != 0;
+				return this.m_gridlines != null;
 			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
@@ -130,32 +121,24 @@ namespace MiniScope
 
 		private void DisposeComponents()
 		{
-			System.ComponentModel.Container container;
-			container = this.components;
-			if (container != null)
+			if (this.components != null)
 			{
-				container.Dispose();
+				this.components.Dispose();
 			}
 		}
 
 
 		private void InitializeComponent()
 		{
-			System.Drawing.Size size;
-			System.Drawing.Color backColor;
-			System.Drawing.SizeF autoScale;
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PressGraph));
 			SuspendLayout();
-			autoScale = new System.Drawing.SizeF(6f, 13f);
-			this.AutoScaleDimensions = autoScale;
+			this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			backColor = System.Drawing.SystemColors.Window;
-			this.BackColor = backColor;
+			this.BackColor = System.Drawing.SystemColors.Window;
 			base.BackgroundImage = (System.Drawing.Image)resources.GetObject("$this.BackgroundImage");
 			this.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
 			this.Name = "PressGraph";
-			size = new System.Drawing.Size(146, 146);
-			this.Size = size;
+			this.Size = new System.Drawing.Size(146, 146);
 			base.Load += new System.EventHandler(this.OnLoad);
 			base.Paint+=new System.Windows.Forms.PaintEventHandler(this.OnPaint);
 			ClientSizeChanged +=new EventHandler( this.OnSizeChange);

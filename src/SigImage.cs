@@ -184,32 +184,24 @@ namespace MiniScope
 
 		private void DisposeComponents()
 		{
-			System.ComponentModel.Container container;
-			container = this.components;
-			if (container != null)
+			if (this.components != null)
 			{
-				container.Dispose();
+				this.components.Dispose();
 			}
 		}
 
 
 		private  void InitializeComponent()
 		{
-			System.Drawing.Size size;
-			System.Drawing.Color backColor;
-			System.Drawing.SizeF autoScale;
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SigImage));
 			this.SuspendLayout();
-			autoScale = new System.Drawing.SizeF(6f, 13f);
-			this.AutoScaleDimensions = autoScale;
+			this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			backColor = System.Drawing.SystemColors.Window;
-			this.BackColor = backColor;
+			this.BackColor = System.Drawing.SystemColors.Window;
 			base.BackgroundImage = (System.Drawing.Image)resources.GetObject("$this.BackgroundImage");
 			this.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
 			this.Name = "SigImage";
-			size = new System.Drawing.Size(146, 146);
-			this.Size = size;
+			this.Size = new System.Drawing.Size(146, 146);
 			base.Load +=new EventHandler( this.OnLoad);
 			this.Paint+=new PaintEventHandler( this.OnPaint);
 			this.ResumeLayout(false);
