@@ -166,11 +166,11 @@ namespace MiniScope
 		private void doLayout()
 		{
 			System.Drawing.Rectangle client = ClientRectangle;
-			float line = (float)this.Font.Height;
-			m_areaPress = new System.Drawing.RectangleF((float)client.Left, (float)client.Top, line, (float)client.Height);
-			m_areaTime = new System.Drawing.RectangleF(m_areaPress.Right, (float)client.Bottom - line, (float)client.Right - m_areaPress.Right, line);
+			float line = this.Font.Height;
+			m_areaPress = new System.Drawing.RectangleF(client.Left, client.Top, line, client.Height);
+			m_areaTime = new System.Drawing.RectangleF(m_areaPress.Right, client.Bottom - line, client.Right - m_areaPress.Right, line);
 			// One pixel short of the right edge, so that a line drawn at m_area.Right stays in view.
-			m_area = System.Drawing.RectangleF.FromLTRB(m_areaPress.Right, (float)client.Top, (float)client.Right - 1f, m_areaTime.Top);
+			m_area = System.Drawing.RectangleF.FromLTRB(m_areaPress.Right, client.Top, client.Right - 1f, m_areaTime.Top);
 
 			int maxPressure = 1;
 			if (m_pressure != null)
@@ -187,17 +187,17 @@ namespace MiniScope
 				// than the largest sample.
 				labelFont = this.m_gridlines.Font ?? new System.Drawing.Font(this.Font.FontFamily, this.Font.Size * m_axisLabelScale);
 				System.Drawing.Size label = TextRenderer.MeasureText(maxPressure.ToString(), labelFont);
-				m_area = System.Drawing.RectangleF.FromLTRB(m_area.Left + (float)label.Width, m_area.Top, m_area.Right, m_area.Bottom - (float)label.Height);
+				m_area = System.Drawing.RectangleF.FromLTRB(m_area.Left + label.Width, m_area.Top, m_area.Right, m_area.Bottom - label.Height);
 			}
 
 			m_scale = new System.Drawing.PointF();
 			if (m_pressure != null && m_pressure.Length > 0)
 			{
-				m_scale = new System.Drawing.PointF(m_area.Width / (float)(m_pressure.Length - 1), m_area.Height / (float)maxPressure);
+				m_scale = new System.Drawing.PointF(m_area.Width / (m_pressure.Length - 1), m_area.Height / maxPressure);
 			}
 			if (this.m_gridlines != null)
 			{
-				float pixelsMS = m_area.Width / (float)m_totalTimeMS;
+				float pixelsMS = m_area.Width / m_totalTimeMS;
 				this.m_gridlines.Area = m_area;
 				this.m_gridlines.Font = labelFont;
 				this.m_gridlines.UnitMaj = new System.Drawing.SizeF(1000f * pixelsMS, 256f * m_scale.Y);
@@ -215,16 +215,16 @@ namespace MiniScope
 			System.Drawing.StringFormat format = new System.Drawing.StringFormat();
 			format.Alignment = System.Drawing.StringAlignment.Center;
 			format.LineAlignment = System.Drawing.StringAlignment.Center;
-			graphics.DrawString(m_TimeStr, this.Font, (System.Drawing.Brush)textBrush, m_areaTime, format);
+			graphics.DrawString(m_TimeStr, this.Font, textBrush, m_areaTime, format);
 
 			System.Drawing.Rectangle client = ClientRectangle;
 			// Rotating by -90 degrees and then shifting down by the client height turns text
 			// vertical and brings it back into view. The label box is therefore given in rotated
 			// coordinates, with the client height as its width.
 			graphics.RotateTransform(-90f);
-			graphics.TranslateTransform(0f, (float)client.Height, System.Drawing.Drawing2D.MatrixOrder.Append);
-			System.Drawing.RectangleF pressureLabel = new System.Drawing.RectangleF((float)client.Left, (float)client.Top, (float)client.Height, m_areaPress.Width);
-			graphics.DrawString(m_PressureStr, this.Font, (System.Drawing.Brush)textBrush, pressureLabel, format);
+			graphics.TranslateTransform(0f, client.Height, System.Drawing.Drawing2D.MatrixOrder.Append);
+			System.Drawing.RectangleF pressureLabel = new System.Drawing.RectangleF(client.Left, client.Top, client.Height, m_areaPress.Width);
+			graphics.DrawString(m_PressureStr, this.Font, textBrush, pressureLabel, format);
 			// Later drawing depends on an untransformed Graphics, so the transform is cleared
 			// first.
 			graphics.ResetTransform();

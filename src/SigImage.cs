@@ -105,7 +105,7 @@ namespace MiniScope
 			{
 				if (this.m_Scale != 0)
 				{
-					return (float)this.m_Scale / 100f;
+					return this.m_Scale / 100f;
 				}
 				if (this.m_pSigObj == null)
 				{
@@ -113,8 +113,8 @@ namespace MiniScope
 				}
 				System.Drawing.RectangleF extent = this.SigExtent();
 				System.Drawing.Rectangle output = this.OutputRect();
-				float fitX = (float)output.Width / (extent.Width * this.m_DpiX / 2540f);
-				float fitY = (float)output.Height / (extent.Height * this.m_DpiY / 2540f);
+				float fitX = output.Width / (extent.Width * this.m_DpiX / 2540f);
+				float fitY = output.Height / (extent.Height * this.m_DpiY / 2540f);
 				return Math.Min(fitX, fitY);
 			}
 		}
@@ -137,7 +137,7 @@ namespace MiniScope
 				right = Math.Max(right, points[i].X);
 				bottom = Math.Max(bottom, points[i].Y);
 			}
-			return System.Drawing.RectangleF.FromLTRB((float)left, (float)top, (float)right, (float)bottom);
+			return System.Drawing.RectangleF.FromLTRB(left, top, right, bottom);
 		}
 
 
@@ -257,7 +257,7 @@ namespace MiniScope
 				System.Drawing.PointF previous = new System.Drawing.PointF();
 				for (int i = 0; i < this.m_pSigObj->Count; i++)
 				{
-					System.Drawing.PointF current = new System.Drawing.PointF((float)output.Left + ((float)points[i].X - extent.Left) * factorX, (float)output.Top + ((float)points[i].Y - extent.Top) * factorY);
+					System.Drawing.PointF current = new System.Drawing.PointF(output.Left + (points[i].X - extent.Left) * factorX, output.Top + (points[i].Y - extent.Top) * factorY);
 					if (i > 0 && points[i - 1].Pressure != 0 && points[i].Pressure != 0)
 					{
 						graphics.DrawLine(inkPen, previous, current);
@@ -275,7 +275,7 @@ namespace MiniScope
 			// A negative inflate shrinks the client rectangle by the border on every side. If the
 			// border is at least half the client size, the width or height ends up zero or
 			// negative.
-			border = -(int)(double)m_DefBorder;
+			border = -(int)m_DefBorder;
 			rect.Inflate(border, border);
 			return rect;
 		}
